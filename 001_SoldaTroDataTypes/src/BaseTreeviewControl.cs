@@ -103,6 +103,7 @@ namespace SoldaTro.DataTypes
             _Nodes.ExpandDepth = 1;
 
             _Selected = new System.Web.UI.WebControls.ListBox();
+            _Selected.ID = "Selected";
             _Selected.Width = new System.Web.UI.WebControls.Unit("200px");
             _Selected.Height = new System.Web.UI.WebControls.Unit("150px");
 

@@ -112,6 +112,7 @@ namespace umbracoControls.DataTypes {
             _Nodes.ExpandDepth = 1;
 
             _Selected = new ListBox();
+            _Selected.ID = "Selected";
             _Selected.Width = new Unit("200px");
             _Selected.Height = new Unit("150px");
 
