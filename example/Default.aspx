@@ -6,12 +6,16 @@
     // applies its settings from the query string, hands it the stored value and saves it back.
     // The query string's "id" is the page being edited; the editors read it themselves.
     static readonly Dictionary<string, object> StoredValues = new Dictionary<string, object>();
+    static bool NodesLoaded;
     AbstractDataEditor Editor;
 
     protected override void OnInit(EventArgs e)
     {
         base.OnInit(e);
-        umbraco.BusinessLogic.NodeStore.Load(Server.MapPath("~/App_Data/nodes.xml"));
+        if (!NodesLoaded) {
+            umbraco.BusinessLogic.NodeStore.Load(Server.MapPath("~/App_Data/nodes.xml"));
+            NodesLoaded = true;
+        }
         Editor = (AbstractDataEditor)Activator.CreateInstance(System.Web.Compilation.BuildManager.GetType(Request.QueryString["type"], true));
         foreach (System.Reflection.PropertyInfo Property in Editor.GetType().GetProperties())
             foreach (DataEditorSetting Setting in Property.GetCustomAttributes(typeof(DataEditorSetting), true))
