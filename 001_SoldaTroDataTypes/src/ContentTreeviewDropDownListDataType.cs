@@ -18,7 +18,7 @@ namespace SoldaTro.DataTypes {
             // The saved value is loaded during Init, so the control shows it before it processes
             // the posted data.
             _ContentTreeviewDropDownList.Init += new EventHandler(ContentTreeviewDropDownList_Initalised);
-            base.DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(ContentTreeview_Saving);
+            base.DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(ContentTreeviewDropDownList_Saving);
         }
 
         private void ContentTreeviewDropDownList_Initalised(object sender, EventArgs e)
@@ -29,7 +29,7 @@ namespace SoldaTro.DataTypes {
                 _ContentTreeviewDropDownList.Selected = base.Data.Value.ToString();
         }
 
-        private void ContentTreeview_Saving(EventArgs e)
+        private void ContentTreeviewDropDownList_Saving(EventArgs e)
         {
             // Saves whatever the control holds as selected, without further checking.
             base.Data.Value = _ContentTreeviewDropDownList.Selected;

@@ -41,7 +41,7 @@ namespace SoldaTro.DataTypes
             // MediaTreeview instance.
             RenderControl = _MediaTreeview;
             _MediaTreeview.Init += new EventHandler(MediaTreeview_Initalised);
-            DataEditorControl.OnSave += new umbraco.cms.businesslogic.datatype.AbstractDataEditorControl.SaveEventHandler(ContentTreeview_Saving);
+            DataEditorControl.OnSave += new umbraco.cms.businesslogic.datatype.AbstractDataEditorControl.SaveEventHandler(MediaTreeview_Saving);
         }
 
         private void MediaTreeview_Initalised(object sender, EventArgs e) {
@@ -49,7 +49,7 @@ namespace SoldaTro.DataTypes
             // tree with nothing selected.
             if (this.Data.Value != null) _MediaTreeview.Selected = this.Data.Value.ToString();
         }
-        private void ContentTreeview_Saving(EventArgs e) {
+        private void MediaTreeview_Saving(EventArgs e) {
             // Saves whatever the tree holds when saving, an empty selection included.
             this.Data.Value = _MediaTreeview.Selected;
         }

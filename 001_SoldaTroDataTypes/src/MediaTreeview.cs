@@ -132,7 +132,7 @@ namespace SoldaTro.DataTypes
 
         protected override void ChildControlsCreated()
         {
-            this.SelectionChanged += new SelectionChangedDelegate(this.ContentTreeview_SelectionChanged);
+            this.SelectionChanged += new SelectionChangedDelegate(this.MediaTreeview_SelectionChanged);
 
             // Roots are added only on the first load, because the tree keeps its nodes across
             // postbacks.
@@ -155,7 +155,7 @@ namespace SoldaTro.DataTypes
             }
         }
 
-        private void ContentTreeview_SelectionChanged(object sender, EventArgs e)
+        private void MediaTreeview_SelectionChanged(object sender, EventArgs e)
         {
             this.AddMediaToListBox(TreeView.SelectedValue);
         }

@@ -18,7 +18,7 @@ namespace SoldaTro.DataTypes
             // The saved id is applied at Init, so the chosen item's name is shown on the first
             // render.
             _MediaTreeviewDropDownList.Init += new EventHandler(this.MediaTreeviewDropDownList_Initalised);
-            base.DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(this.ContentTreeview_Saving);
+            base.DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(this.MediaTreeviewDropDownList_Saving);
         }
 
         private void MediaTreeviewDropDownList_Initalised(object sender, EventArgs e)
@@ -29,7 +29,7 @@ namespace SoldaTro.DataTypes
                 this._MediaTreeviewDropDownList.Selected = base.Data.Value.ToString();
         }
 
-        private void ContentTreeview_Saving(EventArgs e)
+        private void MediaTreeviewDropDownList_Saving(EventArgs e)
         {
             base.Data.Value = this._MediaTreeviewDropDownList.Selected;
         }

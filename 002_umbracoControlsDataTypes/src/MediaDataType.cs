@@ -41,7 +41,7 @@ namespace umbracoControls.DataTypes {
             // The saved value is loaded on Init, so the list is filled before view state and
             // postback events are processed.
             _MediaTreeview.Init += new EventHandler(MediaTreeview_Initalised);            
-            DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(ContentTreeview_Saving);
+            DataEditorControl.OnSave += new AbstractDataEditorControl.SaveEventHandler(MediaTreeview_Saving);
         }
         private void MediaTreeview_Initalised(object sender, EventArgs e) {            
             // A null value leaves the list empty; an empty string yields one empty id, which the
@@ -49,7 +49,7 @@ namespace umbracoControls.DataTypes {
             if(Data.Value != null)
                 _MediaTreeview.Selected = Data.Value.ToString();
         }        
-        private void ContentTreeview_Saving(EventArgs e) {
+        private void MediaTreeview_Saving(EventArgs e) {
             // Overwrites the stored value with the list box order, so reordering and removals are
             // saved.
             Data.Value = _MediaTreeview.Selected;

@@ -28,8 +28,8 @@ namespace umbracoControls.DataTypes {
             }
             set {
                 EnsureChildControls();
-                foreach(string DocumentId in value.Split(",".ToArray()))
-                    AddMediaToListBox(DocumentId);
+                foreach(string MediaId in value.Split(",".ToArray()))
+                    AddMediaToListBox(MediaId);
             }
         }
         public string MediaType {
@@ -105,14 +105,14 @@ namespace umbracoControls.DataTypes {
             }
         }
         protected override void ChildControlsCreated() {
-            SelectionChanged += new SelectionChangedDelegate(ContentTreeview_SelectionChanged);
+            SelectionChanged += new SelectionChangedDelegate(MediaTreeview_SelectionChanged);
 
             // Root nodes are built only on the first request; on postback the TreeView restores
             // them from view state.
             if (!this.Page.IsPostBack) {
-                Media[] Docs = GetInitalMediaItems();
-                for (int i = 0; i < Docs.Length; i++) {
-                    Media OpenMedia = Docs[i];
+                Media[] Medias = GetInitalMediaItems();
+                for (int i = 0; i < Medias.Length; i++) {
+                    Media OpenMedia = Medias[i];
                     TreeNode NewTreeNode = new TreeNode();
                     // A root with empty text or text "-1" is labelled "Media Library".
                     NewTreeNode.Text = OpenMedia.Text != string.Empty && OpenMedia.Text != "-1" ? OpenMedia.Text : "Media Library";
@@ -127,7 +127,7 @@ namespace umbracoControls.DataTypes {
         /// <summary>
         /// Clicking a tree node adds that media item to the selection list.
         /// </summary>
-        private void ContentTreeview_SelectionChanged(object sender, EventArgs e) {
+        private void MediaTreeview_SelectionChanged(object sender, EventArgs e) {
             AddMediaToListBox(TreeView.SelectedValue);
         }
     }
