@@ -7,7 +7,7 @@ namespace SoldaTro.DataTypes {
         /// Hides the base property so that assigning a value also checks it and fills the text box;
         /// reading returns the base value unchanged.
         /// </summary>
-        public string Selected {
+        public new string Selected {
             get {
                 return base.Selected;
             }
@@ -22,7 +22,7 @@ namespace SoldaTro.DataTypes {
                 return ToStr(this.ViewState["DocumentType"]);
             }
             set {
-                this.ViewState["DocumentType"] = (object)value;
+                this.ViewState["DocumentType"] = value;
             }
         }
         public int DocumentId {
@@ -37,7 +37,7 @@ namespace SoldaTro.DataTypes {
                 return ToStr(this.ViewState["Location"]);
             }
             set {
-                this.ViewState["Location"] = (object)value;
+                this.ViewState["Location"] = value;
             }
         }
         bool _DocumentChildren = true;
@@ -79,7 +79,7 @@ namespace SoldaTro.DataTypes {
                         // starts from the page being edited. For "../News" the walk goes to the
                         // parent, then to a child named "News".
                         if (Location.StartsWith("/")) ParentDocument = umbraco.cms.businesslogic.web.Document.GetRootDocuments()[0];
-                        else ParentDocument = new umbraco.cms.businesslogic.web.Document(Convert.ToInt32(DocumentId));
+                        else ParentDocument = new umbraco.cms.businesslogic.web.Document(DocumentId);
 
                         if (Location.Trim().Length > 0)
                         {
@@ -131,13 +131,13 @@ namespace SoldaTro.DataTypes {
                     }
                     else
                     {
-                        umbraco.cms.businesslogic.web.Document z = new umbraco.cms.businesslogic.web.Document(Convert.ToInt32(DocumentId));
+                        umbraco.cms.businesslogic.web.Document Document = new umbraco.cms.businesslogic.web.Document(Convert.ToInt32(DocumentId));
                         // An empty DocumentType allows every document type; a set one must equal
                         // the alias exactly, with case counted.
-                        if (z != null && z.Id != 0 && (DocumentType == "" || String.Compare(DocumentType, z.ContentType.Alias) == 0))
+                        if (Document != null && Document.Id != 0 && (DocumentType == "" || String.Compare(DocumentType, Document.ContentType.Alias) == 0))
                         {
-                            base.Selected = z.Id.ToString();
-                            TextBox.Text = z.Text;
+                            base.Selected = Document.Id.ToString();
+                            TextBox.Text = Document.Text;
                         }
                     }
                 }
@@ -148,24 +148,24 @@ namespace SoldaTro.DataTypes {
         {
             // Called when a node marked PopulateOnDemand is expanded. The node value holds the
             // document id set when the node was built.
-            umbraco.cms.businesslogic.web.Document x = new umbraco.cms.businesslogic.web.Document(Convert.ToInt32(e.Node.Value));
-            if (x != null && x.Id != 0 && x.ChildCount != 0) this.PopulateTreeviewFromDocument(e.Node, x);
+            umbraco.cms.businesslogic.web.Document Document = new umbraco.cms.businesslogic.web.Document(Convert.ToInt32(e.Node.Value));
+            if (Document != null && Document.Id != 0 && Document.ChildCount != 0) this.PopulateTreeviewFromDocument(e.Node, Document);
         }
         private void PopulateTreeviewFromDocument(System.Web.UI.WebControls.TreeNode TreeNode, umbraco.cms.businesslogic.web.Document Document)
         {
             foreach (umbraco.cms.businesslogic.web.Document ChildDocument in Document.Children)
             {
-                System.Web.UI.WebControls.TreeNode y = new System.Web.UI.WebControls.TreeNode();
-                y.Text = ChildDocument.Text;
-                y.Value = ChildDocument.Id.ToString();
-                y.Expanded = false;
+                System.Web.UI.WebControls.TreeNode NewTreeNode = new System.Web.UI.WebControls.TreeNode();
+                NewTreeNode.Text = ChildDocument.Text;
+                NewTreeNode.Value = ChildDocument.Id.ToString();
+                NewTreeNode.Expanded = false;
                 // Only nodes with children get the expand marker, so leaf pages never trigger a
                 // populate callback.
-                if (ChildDocument.ChildCount != 0) y.PopulateOnDemand = true; else y.PopulateOnDemand = false;
+                if (ChildDocument.ChildCount != 0) NewTreeNode.PopulateOnDemand = true; else NewTreeNode.PopulateOnDemand = false;
                 // Icon values starting with "." are not used as image paths; the folder image is
                 // shown for them instead.
-                if (ChildDocument.ContentType.IconUrl.StartsWith(".")) y.ImageUrl = "/umbraco/images/umbraco/folder.gif"; else { y.ImageUrl = this.ImagePath + ChildDocument.ContentType.IconUrl; }
-                TreeNode.ChildNodes.Add(y);
+                if (ChildDocument.ContentType.IconUrl.StartsWith(".")) NewTreeNode.ImageUrl = this.ImagePath + "folder.gif"; else { NewTreeNode.ImageUrl = this.ImagePath + ChildDocument.ContentType.IconUrl; }
+                TreeNode.ChildNodes.Add(NewTreeNode);
             }
         }
         protected override void ChildControlsCreated()
@@ -177,18 +177,18 @@ namespace SoldaTro.DataTypes {
             // them through its own state.
             if (!this.Page.IsPostBack)
             {
-                System.Web.UI.WebControls.TreeNode z;
-                foreach (umbraco.cms.businesslogic.web.Document x in Functions.GetDocumentFromPath(DocumentId, Location))
+                System.Web.UI.WebControls.TreeNode NewTreeNode;
+                foreach (umbraco.cms.businesslogic.web.Document Document in Functions.GetDocumentFromPath(DocumentId, Location))
                 {
-                    z = new System.Web.UI.WebControls.TreeNode();
+                    NewTreeNode = new System.Web.UI.WebControls.TreeNode();
                     // A node with empty text or "-1" is shown as "Content".
-                    z.Text = (x.Text != string.Empty && x.Text != "-1" ? x.Text : "Content");
-                    z.Value = x.Id.ToString();
-                    z.ImageUrl = "/umbraco/images/umbraco/folder.gif";
-                    z.Expanded = false;
+                    NewTreeNode.Text = (Document.Text != string.Empty && Document.Text != "-1" ? Document.Text : "Content");
+                    NewTreeNode.Value = Document.Id.ToString();
+                    NewTreeNode.ImageUrl = this.ImagePath + "folder.gif";
+                    NewTreeNode.Expanded = false;
                     // With DocumentChildren "0", top-level nodes are added with no child level.
-                    if (_DocumentChildren) PopulateTreeviewFromDocument(z, x);
-                    base.TreeView.Nodes.Add(z);
+                    if (_DocumentChildren) PopulateTreeviewFromDocument(NewTreeNode, Document);
+                    base.TreeView.Nodes.Add(NewTreeNode);
                 }
             }
         }

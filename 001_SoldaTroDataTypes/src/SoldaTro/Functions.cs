@@ -62,7 +62,7 @@ namespace SoldaTro
                         } else {
                             // A relative path such as "../Sub" starts from the document being
                             // edited, taken from Id.
-                            Document = new Document(Convert.ToInt32(Id));
+                            Document = new Document(Id);
                         }
 
                         if (Document != null && Location.Trim().Length > 0) {
